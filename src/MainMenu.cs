@@ -108,6 +108,7 @@ public class MainMenu : MonoBehaviour {
     }
 
     public void RemoveAds() {
+        FindObjectOfType<MyIAPManager>().RemoveAds();
     }
 
     public void Quit() {
