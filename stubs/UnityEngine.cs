@@ -225,9 +225,13 @@ namespace UnityEngine {
         /// <summary>Prefabs are kept under an inactive root named "Prefabs", outside the scene's play.</summary>
         internal bool isPrefab => transform.parent == null ? name == "Prefabs" : transform.parent.gameObject.isPrefab;
 
+        /// <summary>A deactivated body leaves the physics and comes back at rest, as in Unity.</summary>
         public void SetActive(bool value) {
             bool was = activeInHierarchy;
             activeSelf = value;
+            if (!value && GetComponent<Rigidbody>() is Rigidbody body) {
+                body.velocity = Vector3.zero;
+            }
             if (!was) {
                 Engine.Activate(this);
             }

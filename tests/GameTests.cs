@@ -124,13 +124,14 @@ public class GameTests : Play {
     }
 
     [Fact]
-    public void J15_the_unlock_stops_at_14_and_Next_stays_on_the_last_level() {
-        PlayerPrefs.SetInt("LevelsUnlocked", 14);
+    public void J15_only_the_highest_level_unlocks_one_more_up_to_14_and_Next_stays_on_the_last() {
+        PlayerPrefs.SetInt("LevelsUnlocked", 5);
         StartMatch(1, 3, 0);
         Run("key P");
-        Assert.Equal(14, Saved("LevelsUnlocked"));
+        Assert.Equal(5, Saved("LevelsUnlocked"));
         Run("GameManager.Next");
         Assert.Equal(4, Saved("CurrentLevel"));
+        PlayerPrefs.SetInt("LevelsUnlocked", 14);
         PlayerPrefs.SetInt("CurrentLevel", 14);
         Run("GameManager.Restart", "key P", "GameManager.Next");
         Assert.Equal((14, 14), (Saved("LevelsUnlocked"), Saved("CurrentLevel")));
