@@ -111,12 +111,12 @@ public static class Host {
         Engine.Step();
     }
 
-    /// <summary>A tap on the button wired to Class.Method [n]: a locked or hidden level button takes none.</summary>
+    /// <summary>A tap on the button wired to Class.Method [n]: a hidden or locked button takes none.</summary>
     static void Tap(string[] w) {
         string[] handler = w[0].Split('.');
-        Button button = Engine.Find<Button>().FirstOrDefault(b => b.name == string.Join(" ", w));
-        if (button != null && !(button.interactable && button.gameObject.activeInHierarchy)) {
-            Console.WriteLine("that button is locked");
+        if (Scenes.wired.TryGetValue(string.Join(" ", w), out GameObject button)
+            && !(button.activeInHierarchy && (button.GetComponent<Button>()?.interactable ?? true))) {
+            Console.WriteLine("that button is hidden or locked");
             return;
         }
         MonoBehaviour script = Engine.Find<MonoBehaviour>().Where(b => b.GetType().Name == handler[0])

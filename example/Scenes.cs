@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -8,6 +9,9 @@ using UnityEngine.UI;
 public static class Scenes {
 
     public static readonly int[] prices = { 0, 500, 1500, 3000 };
+
+    /// <summary>Taps whose button can be hidden or locked: the command and its button.</summary>
+    public static Dictionary<string, GameObject> wired;
 
     static GameObject Add(string name, GameObject parent = null, bool active = true) {
         var go = new GameObject(name);
@@ -28,6 +32,7 @@ public static class Scenes {
     static AudioClip Clip(string name) => new AudioClip { name = name };
 
     public static void Home() {
+        wired = new Dictionary<string, GameObject>();
         SoundManager sound = Add<SoundManager>("SoundManager", null);
         sound.bgAudioSource = Add<AudioSource>("Music", sound.gameObject);
         sound.soundsAudioSource = Add<AudioSource>("Sounds", sound.gameObject);
@@ -66,6 +71,8 @@ public static class Scenes {
         vehicles.selectButton = Add("SelectButton", panel);
         vehicles.buyButton = Add("BuyButton", panel, false);
         vehicles.priceText = Label("PriceText", vehicles.buyButton);
+        wired["VehicleSelection.Continue"] = vehicles.selectButton;
+        wired["VehicleSelection.BuyVehicle"] = vehicles.buyButton;
         vehicles.coinsText = Label("VehicleCoinsText", panel);
         vehicles.modeSelectionPanel = menu.modePanel;
         vehicles.levelSelectionPanel = levelPanel;
@@ -96,7 +103,8 @@ public static class Scenes {
         levels.opponentPanel = opponentPanel;
         levels.levelButtons = new Button[15];
         for (int i = 0; i < 15; i++) {
-            levels.levelButtons[i] = Add<Button>("LevelSelection.SelectLevel " + i, levelPanel);
+            levels.levelButtons[i] = Add<Button>("Level" + i, levelPanel);
+            wired["LevelSelection.SelectLevel " + i] = levels.levelButtons[i].gameObject;
             Label("Unlocked" + i, levels.levelButtons[i].gameObject, "Level " + i);
             Label("Locked" + i, levels.levelButtons[i].gameObject, "locked");
         }

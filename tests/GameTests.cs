@@ -12,6 +12,7 @@ public class GameTests : Play {
     [Fact]
     public void J10_free_mode_spawns_15_balls_the_car_and_a_200_s_timer() {
         PlayerPrefs.SetInt("Coins", 70);
+        PlayerPrefs.SetInt("Vehicle2", 1);
         Run("MainMenu.OpenBikesPanel", "VehicleSelection.SelectVehicle 2", "VehicleSelection.Back");
         StartMatch(0, 0, 0);
         Assert.Equal((15, "0 / 15", "70", "Vehicle2(Clone)"), (Live("Balls"), Game.ballsPottedText.text, Game.coinsTextGameplay.text, Vehicle.name));

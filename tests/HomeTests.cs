@@ -115,6 +115,7 @@ public class HomeTests : Play {
 
     [Fact]
     public void J4_stat_bars_ease_toward_the_car_stats_and_free_mode_continues_to_opponents() {
+        PlayerPrefs.SetInt("Vehicle3", 1);
         Run("MainMenu.Play", "MainMenu.SelectMode 0", "VehicleSelection.SelectVehicle 3");
         VehicleSelection panel = Engine.Find<VehicleSelection>()[0];
         float before = panel.raceFillBar.fillAmount;
