@@ -111,16 +111,19 @@ public static class Host {
         Engine.Step();
     }
 
-    /// <summary>A tap on the button wired to Class.Method [n]: a hidden or locked button takes none.</summary>
+    /// <summary>
+    /// A tap on the button wired to Class.Method [n], on a shown object, or on the button Scenes.wired
+    /// names for it: a hidden or locked button takes none.
+    /// </summary>
     static void Tap(string[] w) {
         string[] handler = w[0].Split('.');
-        if (Scenes.wired.TryGetValue(string.Join(" ", w), out GameObject button)
-            && !(button.activeInHierarchy && (button.GetComponent<Button>()?.interactable ?? true))) {
+        GameObject button = Scenes.wired.GetValueOrDefault(string.Join(" ", w)) ?? Scenes.wired.GetValueOrDefault(w[0]);
+        if (button != null && !(button.activeInHierarchy && (button.GetComponent<Button>()?.interactable ?? true))) {
             Console.WriteLine("that button is hidden or locked");
             return;
         }
-        MonoBehaviour script = Engine.Find<MonoBehaviour>().Where(b => b.GetType().Name == handler[0])
-            .OrderBy(b => !b.gameObject.activeInHierarchy).FirstOrDefault();
+        MonoBehaviour script = Engine.Find<MonoBehaviour>()
+            .FirstOrDefault(b => b.GetType().Name == handler[0] && (button != null || b.gameObject.activeInHierarchy));
         MethodInfo method = script?.GetType().GetMethod(handler[1]);
         if (method == null) {
             Console.WriteLine("no button for " + w[0] + " here");

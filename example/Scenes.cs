@@ -10,7 +10,7 @@ public static class Scenes {
 
     public static readonly int[] prices = { 0, 500, 1500, 3000 };
 
-    /// <summary>Taps whose button can be hidden or locked: the command and its button.</summary>
+    /// <summary>Taps whose button is not on the script's own object, or can be hidden or locked.</summary>
     public static Dictionary<string, GameObject> wired;
 
     static GameObject Add(string name, GameObject parent = null, bool active = true) {
@@ -73,6 +73,7 @@ public static class Scenes {
         vehicles.priceText = Label("PriceText", vehicles.buyButton);
         wired["VehicleSelection.Continue"] = vehicles.selectButton;
         wired["VehicleSelection.BuyVehicle"] = vehicles.buyButton;
+        wired["LevelSelection.BackFromOpponentSelection"] = wired["LevelSelection.SelectOpponentMode"] = opponentPanel;
         vehicles.coinsText = Label("VehicleCoinsText", panel);
         vehicles.modeSelectionPanel = menu.modePanel;
         vehicles.levelSelectionPanel = levelPanel;
