@@ -121,6 +121,7 @@ namespace UnityEngine {
         internal static void Remove(GameObject go) {
             go.destroyed = true;
             objects.Remove(go);
+            go.transform.parent = null;
             foreach (Transform child in go.transform.children.ToList()) {
                 Remove(child.gameObject);
             }
