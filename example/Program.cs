@@ -129,12 +129,7 @@ public static class Host {
             Console.WriteLine("no button for " + w[0] + " here");
             return;
         }
-        try {
-            method.Invoke(script, w.Skip(1).Select(a => (object)int.Parse(a)).ToArray());
-        }
-        catch (TargetInvocationException e) {
-            System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw();
-        }
+        script.gameObject.SendMessage(handler[1], w.Length > 1 ? int.Parse(w[1]) : null);
     }
 
     static List<GameObject> LiveBalls() =>
@@ -148,7 +143,7 @@ public static class Host {
         b.SendMessage(message, a.GetComponent<Collider>());
     }
 
-    /// <summary>The player's vehicle drives into the first live ball or car at the given speed.</summary>
+    /// <summary>The player's vehicle drives into the last live ball or car, away from those potted first.</summary>
     static void Bump(string tag, float speed) {
         GameObject car = Vehicle();
         GameObject other = LiveBalls().Last(b => b.CompareTag(tag));
