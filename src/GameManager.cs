@@ -182,7 +182,7 @@ public class GameManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Keys force complete (P), fail as time up (O) and start (L).
+    /// Keys force complete (P), fail as time up (O) and start (L) while the skip button shows.
     /// </summary>
     public void Update() {
 
@@ -193,7 +193,7 @@ public class GameManager : MonoBehaviour {
             MissionFail(1);
         }
         
-        if(Input.GetKeyDown(KeyCode.L)) {
+        if(Input.GetKeyDown(KeyCode.L) && skipButton.activeSelf) {
             StartGame();
         }
 
@@ -227,8 +227,8 @@ public class GameManager : MonoBehaviour {
         PlayerPrefs.SetInt("Coins", coins);
         coinsTextGameover.text = "Total Coins: "+coins.ToString();
         int counter, inc;
-        // Counts up in at most 50 steps. For example, 230 earned gives 50 steps of 4. Under 50
-        // counts by one, and zero earned runs no steps.
+        // Counts up in at most 50 steps, then shows the total. For example, 230 earned gives 50
+        // steps of 4, then 230. Under 50 counts by one, and zero earned runs no steps.
         if (coinsEarned < 50) {
             counter = coinsEarned;
             inc = 1;
@@ -245,6 +245,7 @@ public class GameManager : MonoBehaviour {
             coinsEarnedTextGameover.text = "Coins Earned: " + temp;
             yield return waitTemp;
         }
+        coinsEarnedTextGameover.text = "Coins Earned: " + coinsEarned;
         missionFailPanel.SetActive(true);
         vehicleObj.SetActive(false);
     }
@@ -315,6 +316,7 @@ public class GameManager : MonoBehaviour {
             coinsEarnedTextGameComplete.text = "Coins Earned: " + temp ;
             yield return waitTemp;
         }
+        coinsEarnedTextGameComplete.text = "Coins Earned: " + coinsEarned;
 
     }
 
@@ -334,11 +336,11 @@ public class GameManager : MonoBehaviour {
     }
 
     /// <summary>
-    /// Only hit-limited levels count hits. Reaching zero fails with reason 0, which keeps the fail
-    /// panel's default text.
+    /// Only hit-limited career levels count hits. Reaching zero fails with reason 0, which keeps
+    /// the fail panel's default text.
     /// </summary>
     public void UpdateTargetHitsText() {
-        if(levelsInfo[currentLevel].isTimeBased) {
+        if(currentMode == 0 || levelsInfo[currentLevel].isTimeBased) {
             return;
         }
         targetHits--;

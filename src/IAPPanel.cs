@@ -28,6 +28,7 @@ public class IAPPanel : MonoBehaviour {
     private void OnEnable() {
         coinsText.text = PlayerPrefs.GetInt("Coins").ToString();
         reward1Text.text = "0 / 1";
+        v2Count = PlayerPrefs.GetInt("Video2Count");
         reward2Text.text = v2Count+ " / 3";
     }
 

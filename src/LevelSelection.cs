@@ -20,7 +20,7 @@ public class LevelSelection : MonoBehaviour {
 
     /// <summary>
     /// Pop-in bounce in 0.1 scale steps, 0.01 s apart. It grows from 0 to 1.2, shrinks back, then
-    /// rises again over 18 steps.
+    /// rises again to 1, 19 steps in all.
     /// </summary>
     IEnumerator ButtonsAnim() {
 
@@ -40,7 +40,7 @@ public class LevelSelection : MonoBehaviour {
             }
             scale -= scaleInc;
         }
-        for (int i = 0; i < 2; i++) {
+        for (int i = 0; i < 3; i++) {
             yield return wait;
             for (int j = 0; j < levelButtons.Length; j++) {
                 levelButtons[j].transform.localScale = scale;

@@ -100,6 +100,16 @@ public class GameTests : Play {
     }
 
     [Fact]
+    public void J14_free_mode_counts_no_hits_even_when_its_level_is_hit_based() {
+        StartMatch(0, 0, 0);
+        Game.levelsInfo[10].isTimeBased = false;
+        Run("key L");
+        for (int i = 0; i < 20; i++) {
+            Assert.DoesNotContain("MissionFail", Run("bump ball 3", "wait 0.6"));
+        }
+    }
+
+    [Fact]
     public void J14_falling_into_a_hole_fails_with_the_default_text() {
         StartMatch(0, 0, 1);
         Assert.Contains("MissionFail", Run("key L", "fall", "wait 1.1"));

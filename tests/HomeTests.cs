@@ -163,6 +163,9 @@ public class HomeTests : Play {
         Assert.Equal(350, Saved("Coins"));
         Run("IAPPanel.RewardCoinPack2", "IAPPanel.RewardCoinPack2");
         Assert.Equal((350, 2, "2 / 3"), (Saved("Coins"), Saved("Video2Count"), TextOf("Reward2Text")));
+        Host.Load("home");
+        Run("MainMenu.OpenStore");
+        Assert.Equal("2 / 3", TextOf("Reward2Text"));
         Run("IAPPanel.RewardCoinPack2");
         Assert.Equal((1350, 0, "0 / 3", "1350"), (Saved("Coins"), Saved("Video2Count"), TextOf("Reward2Text"), TextOf("StoreCoinsText")));
         Run("IAPPanel.Back");
