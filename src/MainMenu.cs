@@ -45,7 +45,7 @@ public class MainMenu : MonoBehaviour {
         coinsText.text = coins.ToString();
 
         // Sound is stored as 0 or 1 and used directly as the volume: mute or full.
-        AudioListener.volume = (float) PlayerPrefs.GetInt("Sound");
+        AudioListener.volume = PlayerPrefs.GetInt("Sound");
 
         // The button stays hidden once RemoveAds is saved as 1.
         if(PlayerPrefs.GetInt("RemoveAds", 0) == 1) {
