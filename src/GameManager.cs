@@ -59,7 +59,7 @@ public class GameManager : MonoBehaviour {
     WaitForSeconds wait = new WaitForSeconds(0.02f);
     string colonText = " : ";
     WaitForSeconds waitOneSec = new WaitForSeconds(1f);
-    WaitForSeconds waitTemp = new WaitForSeconds(0.01f);
+    WaitForSeconds waitCountStep = new WaitForSeconds(0.01f);
     public static GameManager instance;
     int targetHits = 20;
     Coroutine writeTextCoroutine;
@@ -226,24 +226,24 @@ public class GameManager : MonoBehaviour {
         coinsEarnedTextGameover.text = "Coins Earned: "+coinsEarned;
         PlayerPrefs.SetInt("Coins", coins);
         coinsTextGameover.text = "Total Coins: "+coins.ToString();
-        int counter, inc;
+        int steps, inc;
         // Counts up in at most 50 steps, then shows the total. For example, 230 earned gives 50
         // steps of 4, then 230. Under 50 counts by one, and zero earned runs no steps.
         if (coinsEarned < 50) {
-            counter = coinsEarned;
+            steps = coinsEarned;
             inc = 1;
         }
         else {
             inc = coinsEarned / 50;
-            counter = 50;
+            steps = 50;
         }
 
-        int temp = 0;
+        int shownCoins = 0;
         SoundManager.instance.PlayOneShotClip(SoundManager.instance.coinsCounting);
-        for (int i = 0; i < counter; i++) {
-            temp+=inc;
-            coinsEarnedTextGameover.text = "Coins Earned: " + temp;
-            yield return waitTemp;
+        for (int i = 0; i < steps; i++) {
+            shownCoins+=inc;
+            coinsEarnedTextGameover.text = "Coins Earned: " + shownCoins;
+            yield return waitCountStep;
         }
         coinsEarnedTextGameover.text = "Coins Earned: " + coinsEarned;
         missionFailPanel.SetActive(true);
@@ -299,22 +299,22 @@ public class GameManager : MonoBehaviour {
         vehicleObj.SetActive(false);
         yield return waitOneSec;
 
-        int counter, inc;
+        int steps, inc;
         if(coinsEarned < 50) {
-            counter = coinsEarned; 
+            steps = coinsEarned; 
             inc = 1;
         }
         else {
             inc = coinsEarned / 50;
-            counter = 50;
+            steps = 50;
         }
 
-        int temp = 0;
+        int shownCoins = 0;
         SoundManager.instance.PlayOneShotClip(SoundManager.instance.coinsCounting);
-        for (int i = 0; i < counter; i++) {
-            temp += inc;
-            coinsEarnedTextGameComplete.text = "Coins Earned: " + temp ;
-            yield return waitTemp;
+        for (int i = 0; i < steps; i++) {
+            shownCoins += inc;
+            coinsEarnedTextGameComplete.text = "Coins Earned: " + shownCoins ;
+            yield return waitCountStep;
         }
         coinsEarnedTextGameComplete.text = "Coins Earned: " + coinsEarned;
 

@@ -42,11 +42,11 @@ public class Settings : MonoBehaviour {
         }
 
         // Controls: 0 is buttons, 1 is tilt, and any other value is treated as steering wheel.
-        int v = PlayerPrefs.GetInt("Controls");
-        if(v == 0) {
+        int controls = PlayerPrefs.GetInt("Controls");
+        if(controls == 0) {
             SetButtonsControl();
         }
-        else if(v == 1) {
+        else if(controls == 1) {
             SetTiltControl();
         }
         else {
