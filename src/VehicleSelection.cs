@@ -48,8 +48,7 @@ public class VehicleSelection : MonoBehaviour
         for (int i = 0; i < vehiclesUnlocked.Length; i++)
         {
             // A missing key reads as 0, so a car stays locked until BuyVehicle stores 1.
-            int vehicleUnLocked = PlayerPrefs.GetInt("Vehicle" + i);
-            if (vehicleUnLocked == 0)
+            if (PlayerPrefs.GetInt("Vehicle" + i) == 0)
             {
                 vehiclesUnlocked[i] = false;
             }
@@ -62,8 +61,7 @@ public class VehicleSelection : MonoBehaviour
 
         for (int i = 0; i < vehiclesUnlocked.Length; i++)
         {
-            int vehicleUnLocked = PlayerPrefs.GetInt("Vehicle" + i);
-            if (vehicleUnLocked == 0)
+            if (PlayerPrefs.GetInt("Vehicle" + i) == 0)
             {
                 vehiclesUnlocked[i] = false;
             }
