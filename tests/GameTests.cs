@@ -10,7 +10,7 @@ public class GameTests : Play {
     static int Live(string tag) => Engine.Find<BallsController>().Count(b => b.gameObject.activeInHierarchy && b.CompareTag(tag));
 
     [Fact]
-    public void J10_free_mode_spawns_15_balls_the_car_and_a_200_s_timer() {
+    public void free_mode_spawns_15_balls_the_car_and_a_200_s_timer() {
         PlayerPrefs.SetInt("Coins", 70);
         PlayerPrefs.SetInt("Vehicle2", 1);
         Run("MainMenu.OpenBikesPanel", "VehicleSelection.SelectVehicle 2", "VehicleSelection.Back");
@@ -23,7 +23,7 @@ public class GameTests : Play {
     }
 
     [Fact]
-    public void J10_career_hit_level_spawns_its_cars_and_shows_hits_without_a_timer() {
+    public void career_hit_level_spawns_its_cars_and_shows_hits_without_a_timer() {
         PlayerPrefs.SetInt("LevelsUnlocked", 14);
         StartMatch(1, 1, 1);
         Assert.Equal((4, 0, "0 / 3", "6"), (Live("Cars"), Live("Balls"), Game.ballsPottedText.text, Game.targetHitsText.text));
@@ -33,7 +33,7 @@ public class GameTests : Play {
     }
 
     [Fact]
-    public void J11_start_shows_gameplay_and_the_timer_counts_down_to_times_up() {
+    public void start_shows_gameplay_and_the_timer_counts_down_to_times_up() {
         StartMatch(1, 0, 0);
         Run("GameManager.StartGame");
         Assert.True(!Shown("SkipButton") && Shown("GameplayPanel") && Game.vehicleCamera.enabled);
@@ -48,7 +48,7 @@ public class GameTests : Play {
     }
 
     [Fact]
-    public void J12_a_potted_ball_counts_once_pays_100_coins_and_goes_after_10_s() {
+    public void a_potted_ball_counts_once_pays_100_coins_and_goes_after_10_s() {
         StartMatch(0, 0, 0);
         string output = Run("key L", "pot 0", "pot 0");
         Assert.Equal((1, 1), (output.Split("sound: coinPick").Length - 1, output.Split("particles: Hole0Coins").Length - 1));
@@ -62,14 +62,14 @@ public class GameTests : Play {
     }
 
     [Fact]
-    public void J12_reaching_the_target_completes_the_mission() {
+    public void reaching_the_target_completes_the_mission() {
         StartMatch(1, 0, 0);
         Assert.DoesNotContain("levelComplete", Run("key L", "pot 0", "pot 1"));
         Assert.Contains("levelComplete", Run("pot 2"));
     }
 
     [Fact]
-    public void J13_a_ball_off_the_table_returns_and_a_hit_ball_is_pushed_along_the_car() {
+    public void a_ball_off_the_table_returns_and_a_hit_ball_is_pushed_along_the_car() {
         StartMatch(0, 0, 0);
         BallsController ball = Engine.Find<BallsController>().First(b => b.name == "Balls2");
         ball.transform.position = new Vector3(9, -3, 9);
@@ -82,7 +82,7 @@ public class GameTests : Play {
     }
 
     [Fact]
-    public void J14_contacts_raise_drag_and_count_hits_at_most_once_per_half_second() {
+    public void contacts_raise_drag_and_count_hits_at_most_once_per_half_second() {
         PlayerPrefs.SetInt("LevelsUnlocked", 1);
         StartMatch(1, 1, 0);
         Assert.Contains("sound: ballHit", Run("key L", "bump ball 3"));
@@ -100,7 +100,7 @@ public class GameTests : Play {
     }
 
     [Fact]
-    public void J14_free_mode_counts_no_hits_even_when_its_level_is_hit_based() {
+    public void free_mode_counts_no_hits_even_when_its_level_is_hit_based() {
         StartMatch(0, 0, 0);
         Game.levelsInfo[10].isTimeBased = false;
         Run("key L");
@@ -110,14 +110,14 @@ public class GameTests : Play {
     }
 
     [Fact]
-    public void J14_falling_into_a_hole_fails_with_the_default_text() {
+    public void falling_into_a_hole_fails_with_the_default_text() {
         StartMatch(0, 0, 1);
         Assert.Contains("MissionFail", Run("key L", "fall", "wait 1.1"));
         Assert.Equal(("Mission Failed", "Coins Earned: 0"), (TextOf("FailReason"), TextOf("FailCoinsEarned")));
     }
 
     [Fact]
-    public void J15_complete_unlocks_the_next_level_and_counts_500_coins_up_in_50_steps() {
+    public void complete_unlocks_the_next_level_and_counts_500_coins_up_in_50_steps() {
         StartMatch(1, 0, 0);
         string output = Run("key L", "key P");
         Assert.Contains("particles: ConfettiLeft", output);
@@ -135,7 +135,7 @@ public class GameTests : Play {
     }
 
     [Fact]
-    public void J15_only_the_highest_level_unlocks_one_more_up_to_14_and_Next_stays_on_the_last() {
+    public void only_the_highest_level_unlocks_one_more_up_to_14_and_Next_stays_on_the_last() {
         PlayerPrefs.SetInt("LevelsUnlocked", 5);
         StartMatch(1, 3, 0);
         Run("key P");
@@ -149,7 +149,7 @@ public class GameTests : Play {
     }
 
     [Fact]
-    public void J16_time_up_saves_coins_counts_them_and_hides_the_car() {
+    public void time_up_saves_coins_counts_them_and_hides_the_car() {
         StartMatch(0, 0, 0);
         Run("key L", "pot 0", "wait 1.1", "key O", "wait 0.9");
         Assert.Equal("Time's Up", TextOf("FailReason"));
@@ -162,7 +162,7 @@ public class GameTests : Play {
     }
 
     [Fact]
-    public void J16_only_the_first_of_fail_or_complete_counts() {
+    public void only_the_first_of_fail_or_complete_counts() {
         StartMatch(1, 0, 0);
         Assert.DoesNotContain("levelComplete", Run("key L", "key O", "key P", "wait 5"));
         Assert.Equal(0, Saved("LevelsUnlocked"));
@@ -172,7 +172,7 @@ public class GameTests : Play {
     }
 
     [Fact]
-    public void J17_pause_stops_time_and_the_car_and_the_buttons_leave_the_game() {
+    public void pause_stops_time_and_the_car_and_the_buttons_leave_the_game() {
         StartMatch(0, 0, 0);
         Run("key L", "wait 3");
         Vehicle.GetComponent<Rigidbody>().velocity = new Vector3(1, 0, 2);

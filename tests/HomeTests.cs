@@ -7,7 +7,7 @@ using Xunit;
 public class HomeTests : Play {
 
     [Fact]
-    public void J1_first_launch_writes_defaults_and_turns_steering_options_off() {
+    public void first_launch_writes_defaults_and_turns_steering_options_off() {
         Host.Setup();
         RCC_Settings.Instance.useAccelerometerForSteering = RCC_Settings.Instance.useSteeringWheelForSteering = true;
         Time.timeScale = 0;
@@ -19,7 +19,7 @@ public class HomeTests : Play {
     }
 
     [Fact]
-    public void J1_returning_player_sees_coins_saved_volume_and_no_remove_ads_button() {
+    public void returning_player_sees_coins_saved_volume_and_no_remove_ads_button() {
         PlayerPrefs.SetInt("Coins", 250);
         PlayerPrefs.SetInt("Sound", 0);
         PlayerPrefs.SetInt("RemoveAds", 1);
@@ -30,7 +30,7 @@ public class HomeTests : Play {
     }
 
     [Fact]
-    public void J2_menu_navigation() {
+    public void menu_navigation() {
         Run("MainMenu.Play");
         Assert.True(Shown("ModePanel") && !Shown("MainPanel"));
         Run("MainMenu.BackFromModeSelection", "MainMenu.Play", "MainMenu.SelectMode 1");
@@ -50,7 +50,7 @@ public class HomeTests : Play {
     }
 
     [Fact]
-    public void J3_settings_save_and_apply_quality_sound_and_controls() {
+    public void settings_save_and_apply_quality_sound_and_controls() {
         string output = Run("MainMenu.OpenSettings");
         Assert.Contains("quality level: 1", output);
         Assert.Equal(2, Saved("QualityLevel"));
@@ -68,7 +68,7 @@ public class HomeTests : Play {
     }
 
     [Fact]
-    public void J3_settings_start_restores_what_is_saved() {
+    public void settings_start_restores_what_is_saved() {
         PlayerPrefs.SetInt("QualityLevel", 3);
         PlayerPrefs.SetInt("Sound", 0);
         PlayerPrefs.SetInt("Controls", 1);
@@ -78,7 +78,7 @@ public class HomeTests : Play {
     }
 
     [Fact]
-    public void J4_vehicle_selection_buys_a_car_or_asks_for_cash() {
+    public void vehicle_selection_buys_a_car_or_asks_for_cash() {
         PlayerPrefs.SetInt("Coins", 600);
         Run("MainMenu.Play", "MainMenu.SelectMode 1", "VehicleSelection.SelectVehicle 1");
         Assert.Equal("Buy: 500", TextOf("PriceText"));
@@ -98,7 +98,7 @@ public class HomeTests : Play {
     }
 
     [Fact]
-    public void J4_exactly_enough_coins_buys_and_leaves_zero() {
+    public void exactly_enough_coins_buys_and_leaves_zero() {
         PlayerPrefs.SetInt("Coins", 500);
         Run("MainMenu.OpenBikesPanel", "VehicleSelection.SelectVehicle 1", "VehicleSelection.BuyVehicle");
         Assert.Equal((1, 0), (Saved("Vehicle1"), Saved("Coins")));
@@ -106,7 +106,7 @@ public class HomeTests : Play {
     }
 
     [Fact]
-    public void J4_owned_cars_are_read_back_and_car_0_is_always_owned() {
+    public void owned_cars_are_read_back_and_car_0_is_always_owned() {
         PlayerPrefs.SetInt("Vehicle0", 0);
         PlayerPrefs.SetInt("Vehicle3", 1);
         Run("MainMenu.OpenBikesPanel");
@@ -114,7 +114,7 @@ public class HomeTests : Play {
     }
 
     [Fact]
-    public void J4_stat_bars_ease_toward_the_car_stats_and_free_mode_continues_to_opponents() {
+    public void stat_bars_ease_toward_the_car_stats_and_free_mode_continues_to_opponents() {
         PlayerPrefs.SetInt("Vehicle3", 1);
         Run("MainMenu.Play", "MainMenu.SelectMode 0", "VehicleSelection.SelectVehicle 3");
         VehicleSelection panel = Engine.Find<VehicleSelection>()[0];
@@ -131,7 +131,7 @@ public class HomeTests : Play {
     }
 
     [Fact]
-    public void J5_level_selection_unlocks_up_to_saved_level_and_loads_the_game() {
+    public void level_selection_unlocks_up_to_saved_level_and_loads_the_game() {
         PlayerPrefs.SetInt("LevelsUnlocked", 2);
         Run("MainMenu.Play", "MainMenu.SelectMode 1", "VehicleSelection.Continue");
         var buttons = Engine.Find<LevelSelection>()[0].levelButtons;
@@ -155,7 +155,7 @@ public class HomeTests : Play {
     }
 
     [Fact]
-    public void J6_rewarded_videos_pay_pack_1_each_time_and_pack_2_every_third() {
+    public void rewarded_videos_pay_pack_1_each_time_and_pack_2_every_third() {
         PlayerPrefs.SetInt("Coins", 50);
         Run("MainMenu.OpenStore");
         Assert.Equal(("50", "0 / 3"), (TextOf("StoreCoinsText"), TextOf("Reward2Text")));
@@ -173,14 +173,14 @@ public class HomeTests : Play {
     }
 
     [Fact]
-    public void J6_a_skipped_video_pays_nothing() {
+    public void a_skipped_video_pays_nothing() {
         Advertisement.result = ShowResult.Skipped;
         Run("MainMenu.OpenStore", "IAPPanel.RewardCoinPack1", "IAPPanel.RewardCoinPack2");
         Assert.Equal((0, "0 / 3"), (Saved("Coins"), TextOf("Reward2Text")));
     }
 
     [Fact]
-    public void J7_store_shows_prices_and_a_declined_purchase_grants_nothing() {
+    public void store_shows_prices_and_a_declined_purchase_grants_nothing() {
         Run("MainMenu.OpenStore");
         Assert.All(new[] { "RemoveAdsPrice", "UnlockAllVehiclesPrice", "UnlockAllLevelsPrice" }, n => Assert.Equal("$0.01", TextOf(n)));
         string output = Run("IAPPanel.RemoveAds", "IAPPanel.UnlockAllVehicles", "IAPPanel.UnlockAllLevels");
@@ -189,7 +189,7 @@ public class HomeTests : Play {
     }
 
     [Fact]
-    public void J7_a_completed_purchase_grants_it() {
+    public void a_completed_purchase_grants_it() {
         StandInStore.paid = true;
         Run("MainMenu.OpenBikesPanel", "VehicleSelection.SelectVehicle 2", "VehicleSelection.OpenStore");
         Run("IAPPanel.UnlockAllVehicles", "IAPPanel.UnlockAllLevels", "IAPPanel.Back", "MainMenu.RemoveAds");
@@ -201,7 +201,7 @@ public class HomeTests : Play {
     }
 
     [Fact]
-    public void J8_showroom_turns_by_drag_or_at_speed_and_the_camera_follows() {
+    public void showroom_turns_by_drag_or_at_speed_and_the_camera_follows() {
         CamRotate showroom = Engine.Find<CamRotate>()[0];
         float Yaw(Transform t) => System.MathF.Atan2(t.forward.x, t.forward.z) * 180 / System.MathF.PI;
         float start = Yaw(showroom.target);
@@ -213,7 +213,7 @@ public class HomeTests : Play {
     }
 
     [Fact]
-    public void J9_one_sound_manager_survives_loads_and_sets_volumes() {
+    public void one_sound_manager_survives_loads_and_sets_volumes() {
         SoundManager first = SoundManager.instance;
         StartMatch(0, 0, 0);
         Host.Load("home");
